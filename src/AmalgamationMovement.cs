@@ -112,11 +112,11 @@ namespace EvviTro
                         isStretching = true;
                         audioSource.PlayOneShot(stretch);
                         stretchMaterial.SetVector("_Direction", playerInputs[0].Move.normalized);
-                        // Target strength is Clamp01(-dot) * 0.3, so a dot of -0.9 aims for 0.27.
-                        // It is lerped at deltaTime * 5 and set only on the frame the stretch
-                        // begins.
-                        stretchMaterial.SetFloat("_Strength", Mathf.Lerp(stretchMaterial.GetFloat("_Strength"), Mathf.Clamp01(dotProduct * -1f) * 0.3f, Time.deltaTime * 5f));
                     }
+
+                    // Target strength is Clamp01(-dot) * 0.3, so a dot of -0.9 aims for 0.27.
+                    // It is lerped at deltaTime * 5 on every stretching frame.
+                    stretchMaterial.SetFloat("_Strength", Mathf.Lerp(stretchMaterial.GetFloat("_Strength"), Mathf.Clamp01(dotProduct * -1f) * 0.3f, Time.deltaTime * 5f));
                     
                     spriteAnimator.state = AnimationState.Stuck;
                 }
