@@ -212,7 +212,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip) => Console.WriteLine("sound: " + clip?.name);
         public void Play() => PlayOneShot(clip);
-        public void Stop() { }
     }
 
     public class SpriteRenderer : Behaviour

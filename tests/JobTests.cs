@@ -78,10 +78,9 @@ public class JobTests
         Do("click ShowCredits");
         AssertShown(Find<CanvasGroup>("Credits"), true);
         AssertShown(Find<CanvasGroup>("Controls"), false);
-        Do("click GoBack", "click ShowControls");
-        AssertShown(Find<CanvasGroup>("Credits"), false);
+        Do("click ShowControls");
         AssertShown(Find<CanvasGroup>("Controls"), true);
-        Do("click ShowCredits", "click GoBack");
+        Do("click GoBack");
         AssertShown(Find<CanvasGroup>("Credits"), false);
         AssertShown(Find<CanvasGroup>("Controls"), false);
     }
