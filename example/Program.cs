@@ -83,14 +83,14 @@ public static class Program
     /// click lands within a frame.</summary>
     private static void Click(string name)
     {
-        MonoBehaviour target = Engine.objects.SelectMany(g => g.components).OfType<MonoBehaviour>()
-            .FirstOrDefault(c => c.GetType().GetMethod(name, Type.EmptyTypes) != null);
-        if (target == null)
+        var button = Engine.objects.SelectMany(g => g.components).OfType<MonoBehaviour>()
+            .Select(c => (target: c, method: c.GetType().GetMethod(name, Type.EmptyTypes))).FirstOrDefault(b => b.method != null);
+        if (button.method == null)
         {
             Console.WriteLine("no button calls " + name);
             return;
         }
-        target.GetType().GetMethod(name, Type.EmptyTypes).Invoke(target, null);
+        button.method.Invoke(button.target, null);
         Engine.Frame();
     }
 

@@ -280,7 +280,7 @@ namespace UnityEngine
         }
 
         private static Behaviour[] Live()
-            => objects.ToArray().SelectMany(g => g.components.ToArray()).OfType<Behaviour>().Where(b => !b.destroyed).ToArray();
+            => objects.SelectMany(g => g.components).OfType<Behaviour>().Where(b => !b.destroyed).ToArray();
 
         // A disabled behaviour gets no Update, FixedUpdate or LateUpdate.
         private static void Call(string message)
@@ -309,7 +309,7 @@ namespace UnityEngine
         // tells the newer object first; one that ends tells both that are still alive.
         private static void Triggers()
         {
-            Collider2D[] live = objects.ToArray().SelectMany(g => g.components).OfType<Collider2D>().Where(c => c.enabled && !c.destroyed).ToArray();
+            Collider2D[] live = objects.SelectMany(g => g.components).OfType<Collider2D>().Where(c => c.enabled && !c.destroyed).ToArray();
             var now = new HashSet<(Collider2D newer, Collider2D older)>();
             for (int i = 0; i < live.Length; i++)
             {
