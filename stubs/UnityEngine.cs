@@ -223,15 +223,17 @@ namespace UnityEngine
             SceneManagement.SceneManager.builds[index]();
             building = false;
             foreach (GameObject g in objects.ToArray())
-            {
-                if (g.awake) continue;
-                g.awake = true;
-                foreach (Component c in g.components.ToArray()) Wake(c);
-            }
+                if (!g.awake) Wake(g);
             if (loadedOnce) return;
             loadedOnce = true;
             foreach (MethodInfo m in typeof(Engine).Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
                 if (m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute))) m.Invoke(null, null);
+        }
+
+        private static void Wake(GameObject g)
+        {
+            g.awake = true;
+            foreach (Component c in g.components.ToArray()) Wake(c);
         }
 
         internal static void Wake(Component c)
@@ -267,8 +269,7 @@ namespace UnityEngine
                 }
             }
             clone.transform.position = position;
-            if (clone.awake)
-                foreach (Component c in clone.components.ToArray()) Wake(c);
+            if (clone.awake) Wake(clone);
             return clone;
         }
 
