@@ -123,6 +123,7 @@ namespace EvviTro
                 else
                 {
                     isStretching = false;
+                    stretchMaterial.SetFloat("_Strength", 0f);
                     spriteAnimator.state = AnimationState.Idle;
                 }
             }

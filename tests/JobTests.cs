@@ -225,7 +225,8 @@ public class JobTests
         Do("move 2 -1 0", "wait 1");
         Assert.Equal(AnimationState.Stuck, Find<SpriteAnimator>("Amalgamation").state);
         Assert.True(Find<SpriteRenderer>("Amalgamation").material.GetFloat("_Strength") > 0.2f);
-        Do("move 1 0 0", "move 2 0 0");
+        Do("move 1 0 0", "move 2 0 0", "wait 0.02");
+        Assert.Equal(0f, Find<SpriteRenderer>("Amalgamation").material.GetFloat("_Strength"));
         Put("Amalgamation", 8, -4);
         int score = Manager.instance.score;
         GameObject eaten = Enemy("burstEnemy", 8, -4);
