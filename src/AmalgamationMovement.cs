@@ -105,7 +105,7 @@ namespace EvviTro
                 float dotProduct = Vector2.Dot(playerInputs[0].Move.normalized, playerInputs[1].Move.normalized);
                 // Below -0.8 the sticks point more than about 143 degrees apart, so the players
                 // are pulling the blob in opposite directions.
-                if (Vector2.Dot(playerInputs[0].Move.normalized, playerInputs[1].Move.normalized) < -0.8f)
+                if (dotProduct < -0.8f)
                 {
                     if (!isStretching)
                     {                        
@@ -116,7 +116,7 @@ namespace EvviTro
 
                     // Target strength is Clamp01(-dot) * 0.3, so a dot of -0.9 aims for 0.27.
                     // It is lerped at deltaTime * 5 on every stretching frame.
-                    stretchMaterial.SetFloat("_Strength", Mathf.Lerp(stretchMaterial.GetFloat("_Strength"), Mathf.Clamp01(dotProduct * -1f) * 0.3f, Time.deltaTime * 5f));
+                    stretchMaterial.SetFloat("_Strength", Mathf.Lerp(stretchMaterial.GetFloat("_Strength"), Mathf.Clamp01(-dotProduct) * 0.3f, Time.deltaTime * 5f));
                     
                     spriteAnimator.state = AnimationState.Stuck;
                 }
