@@ -32,7 +32,7 @@ namespace EvviTro
                 }
                 else
                 {
-                    popup.GetComponentInChildren<TMPro.TMP_Text>().text = (zone.score + score).ToString() + "/" + zone.threshold.ToString();;
+                    popup.GetComponentInChildren<TMPro.TMP_Text>().text = (zone.score + score).ToString() + "/" + zone.threshold.ToString();
                 }
 
                 // Disabling the collider stops this enemy from triggering the zone again.
